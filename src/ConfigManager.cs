@@ -1152,3 +1152,17 @@ internal static class ConfigManager
             "Seconds to wait at 100% insanity before hiding the stamina bar. Requires InsanityDisplay to be installed.");
     }
 }
+
+/// <summary>
+/// Placements for the hands full text. DefaultNoChange leaves the HUD as the game set it.
+/// </summary>
+internal enum HandsFullTextPreset
+{
+    DefaultNoChange,
+    BelowInventory,
+    AboveInventory,
+    TopOfScreen,
+    AboveVanillaStaminaHealthUI,
+    BelowChat,
+    AboveTooltips
+}

@@ -159,8 +159,8 @@ namespace NicheTweaks
             PatchIf(true, ConfigManager.DisableCompass, typeof(CompassHUDHideTweak));
             PatchIf(true, ConfigManager.DisableWeight, typeof(WeightHUDHideTweak));
             // This setting is an enum preset, not a bool, so PatchIf cannot take it. Any preset
-            // other than None enables the patch, and the log line copies PatchIf's format.
-            if (ConfigManager.HandsFullTextPresetSelection.Value != ConfigManager.PlacementPresets.None)
+            // other than DefaultNoChange enables the patch, and the log line copies PatchIf's format.
+            if (ConfigManager.HandsFullTextPresetSelection.Value != HandsFullTextPreset.DefaultNoChange)
             {
                 Utils.Log.Info($"Enabled {ConfigManager.HandsFullTextPresetSelection.Definition.Key}.");
                 Patch(typeof(HandsFullTextPositionTweak));

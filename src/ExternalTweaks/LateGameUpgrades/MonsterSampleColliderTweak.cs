@@ -13,7 +13,7 @@ namespace NicheTweaks.ExternalTweaks.LateGameUpgrades
         {
             // The type is looked up by name. FindObjectsOfTypeAll also covers prefab assets and
             // inactive instances, so their colliders are moved too.
-            var pluginAssembly = typeof(Plugin).Assembly;
+            var pluginAssembly = typeof(MoreShipUpgrades.Plugin).Assembly;
 
             var monsterSampleType = pluginAssembly.GetType("MoreShipUpgrades.UpgradeComponents.Items.MonsterSample");
 

@@ -40,7 +40,7 @@ namespace NicheTweaks.Tweaks.HUD
             var cfg = ConfigManager.TooltipItemsToRename.Value;
             if (string.IsNullOrWhiteSpace(cfg)) return;
             // If a key is assigned more than once, the last assignment wins.
-            foreach (var (k, v) in ConfigStringUtils.ParseAssignments(cfg)) renameMap[k] = v;
+            foreach (var (k, v) in ConfigStringUtils.ParseAssignments(cfg, '=')) renameMap[k] = v;
         }
 
         [HarmonyPatch(nameof(HUDManager.ChangeControlTipMultiple))]

@@ -4,6 +4,14 @@ using UnityEngine;
 
 namespace NicheTweaks.Tweaks.HUD
 {
+    /// <summary>
+    /// The clock cloned onto the death screen, shared by the setup and update patches.
+    /// </summary>
+    internal static class DeathScreenClockRuntime
+    {
+        internal static TextMeshProUGUI? Clock;
+    }
+
     [HarmonyPatch(typeof(HUDManager))]
     internal static class DeathScreenClockSetupTweak
     {

@@ -19,7 +19,7 @@ internal static class ScanNodeOverrideTweak
             return;
         // Each entry maps an object or item name to an integer node type, split on ':'. No usable
         // entries means nothing is changed.
-        var overrides = ConfigStringUtils.ParseIntAssignments(overrideString, ':', minSegments: 2);
+        var overrides = ConfigStringUtils.ParseIntAssignments(overrideString, ':', 0, 2);
         if (overrides.Count == 0)
             return;
         // FindObjectsOfTypeAll also returns inactive objects and loaded assets, not only active
