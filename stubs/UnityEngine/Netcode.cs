@@ -122,7 +122,7 @@ namespace Unity.Netcode
 
     public class NetworkObject : MonoBehaviour
     {
-        private static ulong nextId = 1;
+        private static ulong nextNetworkId = 1;
         private uint GlobalObjectIdHash;
         internal static readonly Dictionary<ulong, NetworkObject> Spawned = new Dictionary<ulong, NetworkObject>();
 
@@ -133,7 +133,7 @@ namespace Unity.Netcode
 
         public void Spawn(bool destroyWithScene = false)
         {
-            NetworkObjectId = nextId++;
+            NetworkObjectId = nextNetworkId++;
             IsSpawned = true;
             Spawned[NetworkObjectId] = this;
             InvokeBehaviourNetworkPostSpawn();
