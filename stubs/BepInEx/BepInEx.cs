@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using BepInEx.Configuration;
+using HarmonyLib;
 using UnityEngine;
 
 namespace BepInEx
@@ -244,8 +245,34 @@ namespace HarmonyLib
 {
     public static class HarmonyXExtensions
     {
-        /// <summary>HarmonyX's PatchAll(Type), which Lib.Harmony lacks: applies one patch class.</summary>
-        public static void PatchAll(this Harmony harmony, Type type) => harmony.CreateClassProcessor(type).Patch();
+        /// <summary>
+        /// HarmonyX's PatchAll(Type): applies one patch class. HarmonyX takes each [HarmonyPatch]
+        /// on a patch method that names a method as a target of its own (a type-only one sets the
+        /// type for those after it); Lib.Harmony merges them into one, the last. So the class
+        /// processor patches that one and the targets before it are patched here.
+        /// </summary>
+        public static void PatchAll(this Harmony harmony, Type type)
+        {
+            harmony.CreateClassProcessor(type).Patch();
+            Type classTarget = type.GetCustomAttributes<HarmonyPatch>().Select(a => a.info.declaringType).LastOrDefault(t => t != null);
+            foreach (MethodInfo patch in AccessTools.GetDeclaredMethods(type))
+            {
+                var targets = new List<MethodBase>();
+                Type current = classTarget;
+                foreach (HarmonyPatch attribute in patch.GetCustomAttributes<HarmonyPatch>())
+                {
+                    current = attribute.info.declaringType ?? current;
+                    if (attribute.info.methodName != null) targets.Add(AccessTools.Method(current, attribute.info.methodName, attribute.info.argumentTypes));
+                }
+                var hook = new HarmonyMethod(patch);
+                foreach (MethodBase target in targets.Take(targets.Count - 1))
+                {
+                    bool Is<T>(string name) where T : Attribute => patch.IsDefined(typeof(T)) || patch.Name == name;
+                    harmony.Patch(target, Is<HarmonyPrefix>("Prefix") ? hook : null, Is<HarmonyPostfix>("Postfix") ? hook : null,
+                        Is<HarmonyTranspiler>("Transpiler") ? hook : null, Is<HarmonyFinalizer>("Finalizer") ? hook : null);
+                }
+            }
+        }
 
         /// <summary>HarmonyX's MatchForward: the start (or, with useEnd, the end) of the next match.</summary>
         public static CodeMatcher MatchForward(this CodeMatcher matcher, bool useEnd, params CodeMatch[] matches) =>

@@ -54,7 +54,11 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (obj) Engine.PendingDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject g = target as GameObject ?? (target as Component)?.gameObject;
+            if (g != null) Engine.RootOf(g).sceneName = SceneManagement.SceneManager.DontDestroyOnLoadScene;
+        }
 
         public static T FindObjectOfType<T>() where T : Object => FindFirstObjectByType<T>();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
@@ -78,7 +82,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        private bool active = true;
+        internal bool active = true;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
@@ -417,7 +421,7 @@ namespace UnityEngine
             copy.components.Clear();
             copy.layer = source.layer;
             copy.tag = source.tag;
-            if (!source.activeSelf) copy.SetActive(false);
+            copy.active = source.activeSelf;
             map[source] = copy;
             foreach (Component c in source.components)
             {
