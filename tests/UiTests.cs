@@ -160,8 +160,7 @@ public class UiTests
     [Fact]
     public void J39_J40_QuitConfirmationIsRecoloured()
     {
-        World.Round();
-        var menu = World.QuickMenu();
+        var menu = World.Round().localPlayerController.quickMenuManager;
         menu.Start();
         var highlight = new Color(1f, 0.431f, 0f, 0.49f);
         Assert.Equal(highlight, menu.leaveGameConfirmPanel.GetComponent<Image>().color);
@@ -188,8 +187,7 @@ public class UiTests
     [Fact]
     public void J42_QuickMenuHidesEveryInviteButton()
     {
-        World.Round();
-        var menu = World.QuickMenu();
+        var menu = World.Round().localPlayerController.quickMenuManager;
         GameObject invite = World.Child(menu.transform, "InvitePlayers", typeof(RectTransform));
         GameObject other = World.Path("Systems/UI/InvitePlayers");
         menu.Start();
@@ -241,7 +239,6 @@ public class UiTests
     [Fact]
     public void J48_ScanNodeOverridesSetTypesAndIgnoreBadEntries()
     {
-        World.Butler();
         var snail = World.Grabbable<GrabbableObject>(World.Item("SnailCatRe"));
         Item bolt = World.Item("Big bolt");
         bolt.spawnPrefab = World.Grabbable<GrabbableObject>(World.Item("BoltPrefab")).gameObject;

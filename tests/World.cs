@@ -14,10 +14,15 @@ namespace NicheTweaks.Tests;
 /// </summary>
 internal static class World
 {
+    /// <summary>The butler among the enemy prefabs, which GameNetworkManager.Start's tweaks expect.</summary>
+    internal static ButlerEnemyAI ButlerPrefab;
+
     internal static void Reset()
     {
         SceneManager.LoadScene("SampleScene");
         new GameObject("NetworkManager").AddComponent<NetworkManager>();
+        ButlerPrefab = Butler();
+        ButlerPrefab.gameObject.SetActive(false);
         new GameObject("GameNetworkManager").AddComponent<GameNetworkManager>();
     }
 
@@ -62,7 +67,6 @@ internal static class World
         player.thisPlayerModelLOD1 = Child(go.transform, "LOD1", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
         player.thisPlayerModelArms = Child(go.transform, "Arms", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
         player.itemAudio = go.AddComponent<AudioSource>();
-        player.quickMenuManager = new GameObject("QuickMenu").AddComponent<QuickMenuManager>();
         return player;
     }
 
@@ -72,6 +76,8 @@ internal static class World
         var round = new GameObject("StartOfRound").AddComponent<StartOfRound>();
         round.allPlayerScripts = [Player(0), Player(1), Player(2), Player(3)];
         round.localPlayerController = round.allPlayerScripts[0];
+        QuickMenuManager quickMenu = QuickMenu();
+        foreach (PlayerControllerB player in round.allPlayerScripts) player.quickMenuManager = quickMenu;
         GameNetworkManager.Instance.localPlayerController = round.localPlayerController;
         round.bloodObjectsContainer = new GameObject("Blood").transform;
         round.currentLevel = ScriptableObject.CreateInstance<SelectableLevel>();
@@ -142,7 +148,6 @@ internal static class World
         return menu;
     }
 
-    /// <summary>A butler, as GameNetworkManager.Start's tweaks expect one among the enemy prefabs.</summary>
     internal static ButlerEnemyAI Butler()
     {
         var go = new GameObject("ButlerEnemy");

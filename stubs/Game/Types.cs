@@ -511,7 +511,8 @@ namespace GameNetcodeStuff
         public QuickMenuManager quickMenuManager;
         public AudioSource itemAudio;
         public List<GameObject> playerBloodPooledObjects = new List<GameObject>();
-        public GameObject playerBadge;
+        public bool nameBillboardShown;
+        public int tertiaryUses;
 
         private void Start() { }
         public void Update() { }
@@ -523,6 +524,7 @@ namespace GameNetcodeStuff
         }
         public int FirstEmptyItemSlot()
         {
+            if (ItemSlots[currentItemSlot] == null) return currentItemSlot;
             for (int i = 0; i < ItemSlots.Length; i++) if (ItemSlots[i] == null) return i;
             return -1;
         }
@@ -548,10 +550,10 @@ namespace GameNetcodeStuff
         public void ThrowObjectClientRpc(bool droppedInElevator, bool droppedInShipRoom, Vector3 targetFloorPosition, NetworkObjectReference grabbedObject, int floorYRot) { }
         public void DespawnHeldObjectClientRpc() { }
         public void Interact_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
-        private void ActivateItem_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
-        private void ItemTertiaryUse_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
-        private void UseUtilitySlot_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
-        public void ShowNameBillboard() { }
+        public void ActivateItem_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
+        public void ItemTertiaryUse_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) => tertiaryUses++;
+        public void UseUtilitySlot_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) => SwitchToItemSlot(50);
+        public void ShowNameBillboard() => nameBillboardShown = true;
         public void SetFaceUnderwaterFilters()
         {
             HUDManager.Instance.UIAudio.PlayOneShot(StartOfRound.Instance.HUDSystemAlertSFX);

@@ -97,15 +97,15 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        /// <summary>The triggers set on this animator, in order.</summary>
-        public List<string> triggers { get; } = new List<string>();
+        /// <summary>The triggers set on this animator (their hashes), in order.</summary>
+        public List<int> triggers { get; } = new List<int>();
         public static int StringToHash(string name) => name.GetHashCode();
         public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => bools[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => bools.TryGetValue(id, out bool b) && b;
-        public void SetTrigger(string name) => triggers.Add(name);
-        public void SetTrigger(int id) => triggers.Add(id.ToString());
+        public void SetTrigger(string name) => triggers.Add(StringToHash(name));
+        public void SetTrigger(int id) => triggers.Add(id);
     }
 
     public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
