@@ -514,9 +514,9 @@ namespace GameNetcodeStuff
         public bool nameBillboardShown;
         public int tertiaryUses;
 
-        private void Start() { }
+        public void Start() { }
         public void Update() { }
-        private void LateUpdate() { }
+        public void LateUpdate() { }
         public void InstantiateBloodPooledObjects() { }
         public void DamagePlayer(int damageNumber, bool hasDamageSFX = true, bool callRPC = true, CauseOfDeath causeOfDeath = CauseOfDeath.Unknown, int deathAnimation = 0, bool fallDamage = false, Vector3 force = default)
         {

@@ -339,12 +339,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The object itself (whether active or not, as Unity's look-ups take it), then its children depth first, inactive ones only when asked.</summary>
         internal static IEnumerable<GameObject> Descendants(GameObject root, bool includeInactive)
         {
-            if (!includeInactive && !root.activeInHierarchy) yield break;
             yield return root;
             foreach (Transform child in root.transform.children.ToList())
-                foreach (GameObject g in Descendants(child.gameObject, includeInactive)) yield return g;
+                if (includeInactive || child.gameObject.activeSelf)
+                    foreach (GameObject g in Descendants(child.gameObject, includeInactive)) yield return g;
         }
 
         internal static GameObject RootOf(GameObject g) => g.transform.root.gameObject;

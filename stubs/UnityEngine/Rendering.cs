@@ -5,7 +5,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering.HighDefinition
 {
-    public class DecalProjector : Behaviour
+    public class DecalProjector : MonoBehaviour
     {
         private float m_DrawDistance = 1000f;
         public Vector3 size { get; set; } = Vector3.one;
