@@ -260,14 +260,44 @@ public class KepRemapPanel : MonoBehaviour
 public class Terminal : NetworkBehaviour
 {
     public TerminalNodesList terminalNodes;
-    public int groupCredits = 60;
+    public int groupCredits = 60, playerDefinedAmount, numberOfItemsInDropship;
+    /// <summary>The quantity the player typed after an item's name.</summary>
+    public string typedQuantity = "1";
+    public List<int> orderedItemsFromTerminal = new List<int>();
+    public bool orderRefused;
+    /// <summary>The items the server took for the dropship.</summary>
+    public int[] itemsBoughtOnServer = new int[0];
     public void Start() { }
     public void BeginUsingTerminal() { }
     public void QuitTerminal(bool syncTerminalInUse = true) { }
-    public TerminalNode ParsePlayerSentence() => null;
-    public void LoadNewNodeIfAffordable(TerminalNode node) { }
-    public void SyncBoughtItemsWithServer() { }
-    public void BuyItemsServerRpc(int[] boughtItems, int newGroupCredits, int numItemsInShip) { }
+
+    public TerminalNode ParsePlayerSentence()
+    {
+        playerDefinedAmount = Mathf.Clamp(int.Parse(typedQuantity), 0, 10);
+        return null;
+    }
+
+    /// <summary>Refuses an order that would put more than the dropship holds, else adds it to the order.</summary>
+    public void LoadNewNodeIfAffordable(TerminalNode node)
+    {
+        int total = numberOfItemsInDropship + playerDefinedAmount;
+        float fill = total / 12f;
+        orderRefused = total > 12 || fill > 1f;
+        for (int i = 0; !orderRefused && i < playerDefinedAmount; i++) orderedItemsFromTerminal.Add(0);
+    }
+
+    public void SyncBoughtItemsWithServer()
+    {
+        int[] items = orderedItemsFromTerminal.ToArray();
+        if (items.Length > 12) return;
+        BuyItemsServerRpc(items, groupCredits, numberOfItemsInDropship);
+    }
+
+    public void BuyItemsServerRpc(int[] boughtItems, int newGroupCredits, int numItemsInShip)
+    {
+        if (boughtItems.Length > 12) return;
+        itemsBoughtOnServer = boughtItems;
+    }
 }
 
 public class ManualCameraRenderer : NetworkBehaviour
@@ -512,6 +542,7 @@ namespace GameNetcodeStuff
         public AudioSource itemAudio;
         public List<GameObject> playerBloodPooledObjects = new List<GameObject>();
         public bool nameBillboardShown;
+        public int interactPresses;
         public int tertiaryUses;
 
         public void Start() { }
@@ -549,7 +580,7 @@ namespace GameNetcodeStuff
         public void PlaceObjectClientRpc(NetworkObjectReference parentObjectReference, Vector3 placePositionOffset, bool matchRotationOfParent, NetworkObjectReference grabbedObject) { }
         public void ThrowObjectClientRpc(bool droppedInElevator, bool droppedInShipRoom, Vector3 targetFloorPosition, NetworkObjectReference grabbedObject, int floorYRot) { }
         public void DespawnHeldObjectClientRpc() { }
-        public void Interact_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
+        public void Interact_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) => interactPresses++;
         public void ActivateItem_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) { }
         public void ItemTertiaryUse_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) => tertiaryUses++;
         public void UseUtilitySlot_performed(UnityEngine.InputSystem.InputAction.CallbackContext context) => SwitchToItemSlot(50);

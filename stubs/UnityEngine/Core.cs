@@ -366,11 +366,8 @@ namespace UnityEngine
                 foreach (Transform child in g.transform.children.ToList()) DestroyNow(child.gameObject);
                 if (g.activeInHierarchy)
                     foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().Where(m => m.awoken && m.enabled)) Send(mb, "OnDisable");
-                foreach (Component c in g.components.ToList())
-                {
-                    if (c is MonoBehaviour mb && mb.awoken) Send(mb, "OnDestroy");
-                    Forget(c);
-                }
+                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().Where(m => m.awoken).ToList()) Send(mb, "OnDestroy");
+                foreach (Component c in g.components.ToList()) Forget(c);
                 g.transform.SetParent(null);
                 Forget(g);
                 return;
@@ -461,6 +458,7 @@ namespace UnityEngine
                     switch (value)
                     {
                         case Object o when map.TryGetValue(o, out Object mapped): field.SetValue(copy, mapped); break;
+                        case Events.UnityEventBase e: field.SetValue(copy, Activator.CreateInstance(e.GetType())); break;
                         case Array array when typeof(Object).IsAssignableFrom(field.FieldType.GetElementType()):
                             var newArray = (Array)array.Clone();
                             for (int i = 0; i < newArray.Length; i++)

@@ -5,7 +5,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public class UnityEvent
+    /// <summary>Listeners added at run time are not copied by Instantiate, as in Unity.</summary>
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
     {
         private readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action call) => listeners.Add(call);
@@ -13,7 +16,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (Action a in listeners.ToArray()) a(); }
     }
 
-    public class UnityEvent<T>
+    public class UnityEvent<T> : UnityEventBase
     {
         private readonly List<Action<T>> listeners = new List<Action<T>>();
         public void AddListener(Action<T> call) => listeners.Add(call);
