@@ -19,23 +19,24 @@ namespace NicheTweaks.Example
             Paths.ConfigPath = Path.Combine(root, "BepInEx", "config");
             Application.persistentDataPath = Path.Combine(root, "BepInEx", "data");
             Directory.CreateDirectory(Application.persistentDataPath);
+            var host = new GameObject("BepInEx_Manager");
             foreach (string guid in modGuids)
             {
                 Chainloader.PluginInfos[guid] = new PluginInfo();
-                LoadStandIn(guid);
+                // The mods this plug-in depends on start before it, as BepInEx orders them.
+                foreach (Type modPlugin in LoadStandIn(guid)?.GetTypes().Where(t => t.GetCustomAttribute<BepInPlugin>()?.GUID == guid) ?? [])
+                    host.AddComponent(modPlugin);
             }
-            Type pluginType = typeof(ConfigManager).Assembly.GetTypes().Single(t => t.GetCustomAttribute<BepInPlugin>() != null);
-            var host = new GameObject("BepInEx_Manager");
-            host.AddComponent(pluginType);
+            host.AddComponent(typeof(ConfigManager).Assembly.GetTypes().Single(t => t.GetCustomAttribute<BepInPlugin>() != null));
             Engine.Step();
             return host;
         }
 
         /// <summary>Loads the stand-in assembly of a mod that the plug-in finds by name only, where there is one.</summary>
-        private static void LoadStandIn(string guid)
+        private static Assembly LoadStandIn(string guid)
         {
             string file = Path.Combine(AppContext.BaseDirectory, StandInAssembly(guid) + ".dll");
-            if (File.Exists(file)) Assembly.LoadFrom(file);
+            return File.Exists(file) ? Assembly.LoadFrom(file) : null;
         }
 
         private static string StandInAssembly(string guid) => guid switch
@@ -44,6 +45,7 @@ namespace NicheTweaks.Example
             "InsanityDisplay.Confusified.com.GitHub" => "InsanityDisplay",
             "consequential.Oxygen" => "Oxygen",
             "ainavt.lc.lethalconfig" => "LethalConfig",
+            "solidlib" => "SolidLib",
             _ => "Mods"
         };
     }

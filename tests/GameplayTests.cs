@@ -273,35 +273,11 @@ public class GameplayTests
         Assert.True(key == null);
     }
 
-    private static FlashlightItem Flashlight(PlayerControllerB player, int slot, int type)
-    {
-        var light = World.Grabbable<FlashlightItem>(World.Item("Flashlight" + slot));
-        light.flashlightTypeID = type;
-        light.playerHeldBy = player;
-        light.isHeld = true;
-        light.flashlightBulb = World.Child(light.transform, "Bulb", typeof(Light)).GetComponent<Light>();
-        light.flashlightBulbGlow = World.Child(light.transform, "Glow", typeof(Light)).GetComponent<Light>();
-        light.flashlightMesh = World.Child(light.transform, "Mesh", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        light.flashlightMesh.sharedMaterials = [new Material(), new Material()];
-        light.bulbLight = new Material { name = "lit" };
-        light.bulbDark = new Material { name = "dark" };
-        player.ItemSlots[slot] = light;
-        return light;
-    }
-
-    private static PlayerControllerB FlashlightOwner()
-    {
-        PlayerControllerB player = World.Round().localPlayerController;
-        World.Hud();
-        player.allHelmetLights = Enumerable.Range(0, 3).Select(i => World.Child(player.transform, "Helmet" + i, typeof(Light)).GetComponent<Light>()).ToArray();
-        return player;
-    }
-
     [Fact]
     public void J21_OneLitLightAtATimeAndAPocketedOneDrivesTheHelmet()
     {
-        PlayerControllerB player = FlashlightOwner();
-        FlashlightItem held = Flashlight(player, 0, 0), pocketed = Flashlight(player, 1, 1);
+        PlayerControllerB player = World.FlashlightOwner();
+        FlashlightItem held = World.Flashlight(player, 0, 0), pocketed = World.Flashlight(player, 1, 1);
         player.SwitchToItemSlot(0);
         pocketed.isPocketed = true;
         held.SwitchFlashlight(true);
@@ -320,8 +296,8 @@ public class GameplayTests
     [Fact]
     public void J21_LightPassesOnWhenSwitchingSlotsAndWhenDroppedAndTertiaryUseIsSkipped()
     {
-        PlayerControllerB player = FlashlightOwner();
-        FlashlightItem first = Flashlight(player, 0, 0), second = Flashlight(player, 1, 0);
+        PlayerControllerB player = World.FlashlightOwner();
+        FlashlightItem first = World.Flashlight(player, 0, 0), second = World.Flashlight(player, 1, 0);
         player.SwitchToItemSlot(0);
         first.SwitchFlashlight(true);
         player.SwitchToItemSlot(1);

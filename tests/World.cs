@@ -1,3 +1,4 @@
+using System.Linq;
 using GameNetcodeStuff;
 using TMPro;
 using Unity.Netcode;
@@ -176,5 +177,29 @@ internal static class World
         var grabbable = go.AddComponent<T>();
         grabbable.itemProperties = item;
         return grabbable;
+    }
+
+    internal static FlashlightItem Flashlight(PlayerControllerB player, int slot, int type)
+    {
+        var light = Grabbable<FlashlightItem>(Item("Flashlight" + slot));
+        light.flashlightTypeID = type;
+        light.playerHeldBy = player;
+        light.isHeld = true;
+        light.flashlightBulb = Child(light.transform, "Bulb", typeof(Light)).GetComponent<Light>();
+        light.flashlightBulbGlow = Child(light.transform, "Glow", typeof(Light)).GetComponent<Light>();
+        light.flashlightMesh = Child(light.transform, "Mesh", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        light.flashlightMesh.sharedMaterials = [new Material(), new Material()];
+        light.bulbLight = new Material { name = "lit" };
+        light.bulbDark = new Material { name = "dark" };
+        player.ItemSlots[slot] = light;
+        return light;
+    }
+
+    internal static PlayerControllerB FlashlightOwner()
+    {
+        PlayerControllerB player = Round().localPlayerController;
+        Hud();
+        player.allHelmetLights = Enumerable.Range(0, 3).Select(i => Child(player.transform, "Helmet" + i, typeof(Light)).GetComponent<Light>()).ToArray();
+        return player;
     }
 }

@@ -11,7 +11,8 @@ using UnityEngine;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.UI;
 
-public enum LevelWeatherType { None = -1, DustClouds, Rainy, Stormy, Foggy, Flooded, Eclipsed }
+/// <summary>The game's weathers, and one that weather mods add.</summary>
+public enum LevelWeatherType { None = -1, DustClouds, Rainy, Stormy, Foggy, Flooded, Eclipsed, Hurricane = 100 }
 
 public class SelectableLevel : ScriptableObject
 {
@@ -595,10 +596,19 @@ namespace GameNetcodeStuff
 
 public enum CauseOfDeath { Unknown }
 
+/// <summary>Easy Save 3: save files of "key=value" lines under persistentDataPath.</summary>
 public static class ES3
 {
-    public static bool FileExists(string filePath) => System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, filePath));
-    public static void Save<T>(string key, T value, string filePath) { }
+    private static string PathOf(string filePath) => System.IO.Path.Combine(Application.persistentDataPath, filePath);
+    public static bool FileExists(string filePath) => System.IO.File.Exists(PathOf(filePath));
+    public static void Save<T>(string key, T value, string filePath)
+    {
+        var lines = new List<string>();
+        if (FileExists(filePath)) lines.AddRange(System.IO.File.ReadAllLines(PathOf(filePath)));
+        lines.RemoveAll(line => line.StartsWith(key + "="));
+        lines.Add(key + "=" + System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+        System.IO.File.WriteAllLines(PathOf(filePath), lines);
+    }
 }
 
 namespace Dissonance

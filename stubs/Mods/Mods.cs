@@ -96,9 +96,18 @@ namespace Woecust.ImmersiveVisor
         /// <summary>True while raindrops run on the visor.</summary>
         public bool raindropsActive;
 
+        /// <summary>Raindrops run outside in rain or storms; the bool in local 3 gates them.</summary>
         public void RaindropUpdate()
         {
-            raindropsActive = TimeOfDay.Instance.currentLevelWeather == LevelWeatherType.Rainy;
+            PlayerControllerB player = GameNetworkManager.Instance.localPlayerController;
+            TimeOfDay timeOfDay = TimeOfDay.Instance;
+            LevelWeatherType weather = timeOfDay.currentLevelWeather;
+            bool rainy = !timeOfDay.insideLighting && (weather == LevelWeatherType.Rainy || weather == LevelWeatherType.Stormy);
+            if (rainy) goto Rain;
+            raindropsActive = false;
+            return;
+        Rain:
+            raindropsActive = !player.isInsideFactory;
         }
     }
 }
@@ -273,12 +282,22 @@ namespace Dawn.Internal
 {
     public class PlayerNameplateUI : MonoBehaviour
     {
-        private TMP_Text _usernameText;
-        private RawImage _image;
+        public TMP_Text _usernameText;
+        public RawImage _image;
         public void Setup(PlayerControllerB player)
         {
             if (_usernameText != null) _usernameText.text = player.playerUsername;
         }
+    }
+}
+
+namespace MoreBlood.Patches
+{
+    public static class MoreBloodPatcher
+    {
+        /// <summary>How many blood marks were left, footprints among them.</summary>
+        public static int marks;
+        public static void MoreBlood(Vector3 position, bool leaveFootprint) => marks++;
     }
 }
 
