@@ -424,7 +424,7 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 var cc = (Component)MemberwiseCopy(c);
-                if (cc is Transform t) { t.children.Clear(); t.parentTransform = null; }
+                if (cc is Transform t) { t.children = new List<Transform>(); t.parentTransform = null; }
                 if (cc is MonoBehaviour mb) { mb.awoken = false; mb.started = false; }
                 Attach(copy, cc);
                 map[c] = cc;
@@ -453,7 +453,7 @@ namespace UnityEngine
             for (Type type = copy.GetType(); type != null && type != typeof(Object); type = type.BaseType)
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.Name == "owner" || field.Name == "parentTransform" || field.Name == "children" || field.IsInitOnly && field.DeclaringType.Assembly == typeof(Object).Assembly) continue;
+                    if (field.Name == "owner" || field.Name == "parentTransform" || field.Name == "children") continue;
                     object value = field.GetValue(copy);
                     switch (value)
                     {
@@ -465,10 +465,13 @@ namespace UnityEngine
                                 if (newArray.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) newArray.SetValue(m, i);
                             field.SetValue(copy, newArray);
                             break;
-                        case IList list when field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>):
-                            var newList = (IList)Activator.CreateInstance(field.FieldType);
+                        case IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
+                            var newList = (IList)Activator.CreateInstance(value.GetType());
                             foreach (object e in list) newList.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
                             field.SetValue(copy, newList);
+                            break;
+                        case IDictionary dictionary:
+                            field.SetValue(copy, Activator.CreateInstance(value.GetType(), dictionary));
                             break;
                     }
                 }

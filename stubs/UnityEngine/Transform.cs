@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         internal Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
