@@ -60,14 +60,9 @@ namespace UnityEngine
             if (g != null) Engine.RootOf(g).sceneName = SceneManagement.SceneManager.DontDestroyOnLoadScene;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindFirstObjectByType<T>();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
         public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object =>
             FindObjectsByType<T>(findObjectsInactive, FindObjectsSortMode.None).FirstOrDefault();
-        public static T FindAnyObjectByType<T>() where T : Object => FindFirstObjectByType<T>();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
-            FindObjectsByType<T>(includeInactive ? FindObjectsInactive.Include : FindObjectsInactive.Exclude, FindObjectsSortMode.None);
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object =>
             FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object =>
@@ -140,13 +135,6 @@ namespace UnityEngine
                 }
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
         /// <summary>Finds an active object by name, or by a path of names ("A/B/C").</summary>
         public static GameObject Find(string name)
@@ -159,8 +147,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => Live.OfType<GameObject>().FirstOrDefault(g => g && g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Live.OfType<GameObject>().Where(g => g && g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -181,7 +167,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
         public T GetComponentInParent<T>(bool includeInactive) => owner.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -213,7 +198,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -229,21 +213,16 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine routine) => Engine.Coroutines.Remove(routine);
-        public void StopAllCoroutines() => Engine.Coroutines.RemoveAll(c => c.owner == this);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => repeating.Add((methodName, Time.time + time, repeatRate));
         public void Invoke(string methodName, float time) => repeating.Add((methodName, Time.time + time, -1f));
         public void CancelInvoke() => repeating.Clear();
         public void CancelInvoke(string methodName) => repeating.RemoveAll(r => r.method == methodName);
-        public bool IsInvoking(string methodName) => repeating.Any(r => r.method == methodName);
     }
 
     public static class Time
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 1f / 60f;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
-        public static float realtimeSinceStartup => time;
         public static int frameCount { get; internal set; }
     }
 

@@ -30,11 +30,9 @@ namespace UnityEngine.InputSystem
 
         public bool WasPressedThisFrame() => pressedFrame == Time.frameCount;
 
-        public struct CallbackContext
-        {
-            public bool performed { get; set; }
-            public InputAction action { get; set; }
-        }
+        public struct CallbackContext { }
+
+
     }
 }
 

@@ -35,21 +35,8 @@ namespace UnityEngine
     public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Sprite : Object { }
-    public class Shader : Object
-    {
-        public static int PropertyToID(string name) => name.GetHashCode();
-    }
 
-    public class Material : Object
-    {
-        private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
-        public Material() { }
-        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
-        public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
-        public void SetColor(int nameID, Color value) => colors[nameID] = value;
-        public Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color c) ? c : Color.black;
-    }
+    public class Material : Object { }
 
     public class Renderer : Component
     {
@@ -63,7 +50,6 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
@@ -71,7 +57,6 @@ namespace UnityEngine
         public float spotAngle { get; set; } = 30f;
         public float innerSpotAngle { get; set; } = 21f;
         public Color color { get; set; } = Color.white;
-        public LightType type { get; set; }
         public bool useColorTemperature { get; set; }
         public float colorTemperature { get; set; } = 6570f;
         public Texture cookie { get; set; }
@@ -79,13 +64,10 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float farClipPlane { get; set; } = 1000f;
         /// <summary>How many times the camera was rendered by hand.</summary>
         public int renderCount { get; private set; }
         public void Render() => renderCount++;
     }
-
-    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Component
     {
@@ -144,12 +126,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Bounds
-    {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-    }
-
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
@@ -165,7 +141,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 inertiaTensor { get; set; } = Vector3.one;
-        public bool isKinematic { get; set; }
     }
 
     public struct Ray
@@ -290,17 +265,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.GetTempPath();
     }
 
-    public static class QualitySettings
-    {
-        public static int vSyncCount { get; set; }
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine(message);
-    }
 }
 
 namespace UnityEngine.Rendering

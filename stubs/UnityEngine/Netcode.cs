@@ -18,7 +18,6 @@ namespace Unity.Netcode
 
         public bool IsServer { get; set; } = true;
         public bool IsHost { get; set; } = true;
-        public bool IsClient { get; set; } = true;
         public ulong LocalClientId { get; set; }
         public CustomMessagingManager CustomMessagingManager { get; } = new CustomMessagingManager();
         public NetworkConfig NetworkConfig { get; } = new NetworkConfig();
@@ -157,7 +156,6 @@ namespace Unity.Netcode
         public ulong OwnerClientId => NetworkObject?.OwnerClientId ?? 0;
         public bool IsServer => NetworkManager.Singleton?.IsServer ?? false;
         public bool IsHost => NetworkManager.Singleton?.IsHost ?? false;
-        public bool IsClient => NetworkManager.Singleton?.IsClient ?? false;
         public bool IsSpawned => NetworkObject != null && NetworkObject.IsSpawned;
     }
 
@@ -169,7 +167,4 @@ namespace Unity.Netcode
         public bool TryGet(out NetworkObject networkObject, NetworkManager networkManager = null) =>
             NetworkObject.Spawned.TryGetValue(id, out networkObject) && networkObject;
     }
-
-    public struct ClientRpcParams { }
-    public struct ServerRpcParams { }
 }

@@ -59,7 +59,6 @@ namespace UnityEngine.Rendering.HighDefinition
         public LODBiasMode lodBiasMode;
         public float lodBias;
         public void SetEnabled(FrameSettingsField field, bool value) => bitDatas[(uint)field] = value;
-        public bool IsEnabled(FrameSettingsField field) => bitDatas[(uint)field];
     }
 
     public class HDAdditionalCameraData : Behaviour

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
     {
         private readonly List<Action<T>> listeners = new List<Action<T>>();
         public void AddListener(Action<T> call) => listeners.Add(call);
-        public void RemoveListener(Action<T> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T arg) { foreach (Action<T> a in listeners.ToArray()) a(arg); }
     }
@@ -45,24 +44,9 @@ namespace UnityEngine.UI
         public Texture texture { get; set; }
     }
 
-    public struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-    }
-
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
-        public ColorBlock colors { get; set; }
-    }
-
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : Events.UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class Slider : Selectable
@@ -79,14 +63,6 @@ namespace UnityEngine.UI
         }
         public void SetValueWithoutNotify(float input) => current = Mathf.Clamp(input, minValue, maxValue);
     }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : Events.UnityEvent<bool> { }
-        private bool current;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public bool isOn { get => current; set { if (value == current) return; current = value; onValueChanged.Invoke(value); } }
-    }
 }
 
 namespace TMPro
@@ -94,13 +70,10 @@ namespace TMPro
     public class TMP_Text : UnityEngine.UI.Graphic
     {
         public virtual string text { get; set; } = "";
-        public float fontSize { get; set; } = 36f;
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
-        public UnityEngine.Color faceColor { get => color; set => color = value; }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
