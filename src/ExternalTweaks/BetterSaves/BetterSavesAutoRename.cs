@@ -14,10 +14,15 @@ namespace NicheTweaks.ExternalTweaks.BetterSaves
         [HarmonyPrefix]
         private static void Prefix(out bool __state)
         {
+            __state = IsNewSlot();
+        }
+
+        internal static bool IsNewSlot()
+        {
             var saveFileName = GameNetworkManager.Instance.currentSaveFileName;
             // Evaluated before StartHosting runs, so it reflects whether the file existed
             // beforehand. It is true only for the new-slot name when no file exists yet.
-            __state = saveFileName == "LCSaveFile" + LCBetterSaves.Plugin.newSaveFileNum && !ES3.FileExists(saveFileName);
+            return saveFileName == "LCSaveFile" + LCBetterSaves.Plugin.newSaveFileNum && !ES3.FileExists(saveFileName);
         }
 
         [HarmonyPatch(nameof(MenuManager.StartHosting))]

@@ -15,9 +15,7 @@ namespace NicheTweaks.ExternalTweaks.BetterSaves
         [HarmonyPrefix]
         private static void Prefix(out bool __state)
         {
-            // As in BetterSavesAutoRename: true only for the new-slot name when no file exists yet.
-            var saveFileName = GameNetworkManager.Instance.currentSaveFileName;
-            __state = saveFileName == "LCSaveFile" + LCBetterSaves.Plugin.newSaveFileNum && !ES3.FileExists(saveFileName);
+            __state = BetterSavesAutoRename.IsNewSlot();
         }
 
         [HarmonyPatch(nameof(MenuManager.StartHosting))]
