@@ -214,8 +214,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) => Engine.Coroutines.Remove(routine);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => repeating.Add((methodName, Time.time + time, repeatRate));
-        public void Invoke(string methodName, float time) => repeating.Add((methodName, Time.time + time, -1f));
-        public void CancelInvoke() => repeating.Clear();
         public void CancelInvoke(string methodName) => repeating.RemoveAll(r => r.method == methodName);
     }
 
@@ -248,7 +246,7 @@ namespace UnityEngine
                 {
                     var (method, next, rate) = b.repeating[i];
                     if (Time.time < next) continue;
-                    if (rate < 0) b.repeating.RemoveAt(i--); else b.repeating[i] = (method, next + rate, rate);
+                    b.repeating[i] = (method, next + rate, rate);
                     Send(b, method);
                 }
             foreach (var obj in PendingDestroy.ToList()) DestroyNow(obj);
