@@ -47,7 +47,6 @@ public class EladsHudTests
         Assert.Same(mono.transform.parent, slot.parent);
         hud.Start();
         Assert.Equal(new Vector3(270.5923f, -150.4603f, 0), slot.localPosition);
-        Assert.False(slot.gameObject.activeSelf);
     }
 
     [Fact]

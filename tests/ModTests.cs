@@ -214,6 +214,8 @@ public class ModTests
     {
         var bomb = new GameObject("Nuke").AddComponent<NuclearBomb>();
         bomb.nuclearParticles = bomb.gameObject.AddComponent<ParticleSystem>();
+        var main = bomb.nuclearParticles.main;
+        main.stopAction = ParticleSystemStopAction.Destroy;
         bomb.boomasync();
         Assert.False(bomb.nuclearParticles.main.loop);
         Assert.Equal(ParticleSystemStopAction.None, bomb.nuclearParticles.main.stopAction);

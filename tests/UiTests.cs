@@ -132,6 +132,7 @@ public class UiTests
         var (hud, _) = StartHud();
         GameObject playerInfo = World.Path("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)");
         hud.chatTextField.gameObject.SetActive(false);
+        hud.chatText.gameObject.SetActive(true);
         var terminal = new GameObject("Terminal").AddComponent<Terminal>();
         terminal.BeginUsingTerminal();
         Assert.False(playerInfo.activeSelf);

@@ -228,7 +228,10 @@ public class VisualTests
             player.ItemSlots[0].DiscardItem();
             Assert.Equal(ShadowCastingMode.On, mesh.shadowCastingMode);
 
+            player.ItemSlots[0].isHeld = true;
+            player.ItemSlots[0].playerHeldBy = player;
             player.ItemSlots[0].EquipItem();
+            Assert.NotEmpty(NicheTweaks.Tweaks.Visuals.PlayerSelfShadow.HeldItemShadowDisableTweak.Items);
             StartOfRound.Instance.OnDestroy();
             Assert.Empty(NicheTweaks.Tweaks.Visuals.PlayerSelfShadow.HeldItemShadowDisableTweak.Items);
         });
