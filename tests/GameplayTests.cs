@@ -102,6 +102,7 @@ public class GameplayTests
         box.size = new Vector3(1, 2, 1);
         jester.mainCollider = jester.gameObject.AddComponent<BoxCollider>();
         jester.Start();
+        UnityEngine.Object.Instantiate(jester.gameObject).GetComponent<JesterAI>().Start();
         jester.mainCollider.isTrigger = true;
         jester.Update();
         Assert.Equal(3.052277f, box.center.y);
@@ -163,6 +164,8 @@ public class GameplayTests
         Assert.Equal(0f, time.timeUntilDeadline);
         Assert.Equal(1, time.quotaRefreshes);
         Assert.False(round.playDaysLeftAlertSFXDelayed().MoveNext());
+        time.daysUntilDeadline = 2;
+        Assert.True(round.playDaysLeftAlertSFXDelayed().MoveNext());
     }
 
     [Fact]
@@ -185,6 +188,7 @@ public class GameplayTests
         round.PassTimeToNextDay();
         Assert.Equal(500f, time.timeUntilDeadline);
         Assert.Equal(0, time.quotaRefreshes);
+        Assert.True(round.playDaysLeftAlertSFXDelayed().MoveNext());
     }
 
     [Fact]
@@ -363,12 +367,13 @@ public class GameplayTests
         a.itemProperties.itemIcon = new Sprite();
         b.itemProperties.itemIcon = new Sprite();
         player.ItemSlots = [a, b, null, null];
+        player.currentItemSlot = 2;
         Item big = World.Item("Apparatus");
         big.twoHanded = true;
         var apparatus = World.Grabbable<GrabbableObject>(big);
         player.GrabObjectClientRpc(true, apparatus.GetComponent<NetworkObject>());
         Assert.Equal([null, a, b, null], player.ItemSlots);
-        Assert.Equal(1, player.currentItemSlot);
+        Assert.Equal(0, player.currentItemSlot);
         Assert.Same(b.itemProperties.itemIcon, hud.itemSlotIcons[2].sprite);
         Assert.True(hud.itemSlotIcons[2].enabled);
         Assert.False(hud.itemSlotIcons[0].enabled);

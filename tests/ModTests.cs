@@ -105,7 +105,7 @@ public class ModTests
         GameNetworkManager.Instance.currentSaveFileName = "LCSaveFile7";
         string file = Path.Combine(Application.persistentDataPath, "LCSaveFile7");
         File.Delete(file);
-        Label("Canvas/MenuContainer/LobbyHostSettings/HostSettingsContainer/LobbyHostOptions/OptionsNormal/ServerNameField/Text Area/Text", "  Night shift ");
+        var serverName = Label("Canvas/MenuContainer/LobbyHostSettings/HostSettingsContainer/LobbyHostOptions/OptionsNormal/ServerNameField/Text Area/Text", "  Night shift ");
         int refreshes = LCBetterSaves.Plugin.refreshCount;
         new GameObject("MenuManager").AddComponent<MenuManager>().StartHosting();
         Assert.Equal(["Alias_BetterSaves=Night shift", "GroupCredits=60"], File.ReadAllLines(file));
@@ -114,6 +114,11 @@ public class ModTests
         File.WriteAllLines(file, ["GroupCredits=400"]);
         new GameObject("MenuManager").AddComponent<MenuManager>().StartHosting();
         Assert.Equal(["GroupCredits=400"], File.ReadAllLines(file));
+
+        File.Delete(file);
+        serverName.text = "\u200B";
+        new GameObject("MenuManager").AddComponent<MenuManager>().StartHosting();
+        Assert.Equal(["GroupCredits=60"], File.ReadAllLines(file));
     }
 
     [Fact]

@@ -118,6 +118,18 @@ public class VisualTests
             b.SetActive(false);
         });
 
+        // After players leave and rejoin, client 5 sits in slot 0.
+        round.ClientPlayerList[5] = 0;
+        player.NetworkObject.OwnerClientId = 5;
+        NetworkManager.Singleton.LocalClientId = 5;
+        try
+        {
+            player.DamagePlayer(20);
+            Assert.Equal(ConfigManager.BloodAmount.Value, player.playerBloodPooledObjects.Count(b => b.activeSelf));
+        }
+        finally { NetworkManager.Singleton.LocalClientId = 0; }
+        player.playerBloodPooledObjects.ForEach(b => b.SetActive(false));
+
         GameNetworkManager.Instance.SetInstanceValuesBackToDefault();
         player.DamagePlayer(20);
         Assert.DoesNotContain(player.playerBloodPooledObjects, b => b.activeSelf);
@@ -214,8 +226,12 @@ public class VisualTests
             player.Update();
             Assert.False(player.thisPlayerModel.enabled);
             Assert.Equal(ShadowCastingMode.Off, player.thisPlayerModelLOD1.shadowCastingMode);
+            player.ItemSlots[0].EquipItem();
+            Assert.Equal(ShadowCastingMode.Off, mesh.shadowCastingMode);
             player.helmetLight.enabled = false;
             player.Update();
+            player.ItemSlots[0].EquipItem();
+            Assert.Equal(ShadowCastingMode.On, mesh.shadowCastingMode);
             Assert.True(player.thisPlayerModel.enabled);
             Assert.Equal(ShadowCastingMode.On, player.thisPlayerModelLOD1.shadowCastingMode);
 

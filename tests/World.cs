@@ -76,6 +76,7 @@ internal static class World
     {
         var round = new GameObject("StartOfRound").AddComponent<StartOfRound>();
         round.allPlayerScripts = [Player(0), Player(1), Player(2), Player(3)];
+        for (int slot = 0; slot < 4; slot++) round.ClientPlayerList[(ulong)slot] = slot;
         round.localPlayerController = round.allPlayerScripts[0];
         QuickMenuManager quickMenu = QuickMenu();
         foreach (PlayerControllerB player in round.allPlayerScripts) player.quickMenuManager = quickMenu;

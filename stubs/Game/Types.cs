@@ -113,6 +113,8 @@ public class StartOfRound : NetworkBehaviour
     public static StartOfRound Instance { get; private set; }
     public PlayerControllerB localPlayerController;
     public PlayerControllerB[] allPlayerScripts = new PlayerControllerB[0];
+    /// <summary>Network client id to player slot (index into allPlayerScripts), filled as clients connect.</summary>
+    public Dictionary<ulong, int> ClientPlayerList = new Dictionary<ulong, int>();
     public int livingPlayers, connectedPlayersAmount;
     public bool inShipPhase = true, isChallengeFile, localPlayerUsingController, beganLoadingNewLevel, shipDoorsClosed;
     public Transform bloodObjectsContainer;

@@ -36,8 +36,9 @@ namespace NicheTweaks.ExternalTweaks.BetterSaves
             var serverNameText = serverNameInput.GetComponent<TMPro.TMP_Text>();
             if (serverNameText == null) return;
 
-            // Trimmed first. A blank name leaves the save's existing name alone.
-            var name = serverNameText.text.Trim();
+            // Trimmed first, with the zero-width space that the displayed text ends with. A blank
+            // name leaves the save's existing name alone.
+            var name = serverNameText.text.Replace("\u200B", string.Empty).Trim();
             if (string.IsNullOrWhiteSpace(name)) return;
 
             // Written into the save file itself under Alias_BetterSaves. The refresh then updates

@@ -61,10 +61,12 @@ namespace NicheTweaks.Tweaks.Decals {
             reader.ReadValueSafe(out float size);
             reader.ReadValueSafe(out int decalIndex);
 
-            // The sender's client id is used as the index into allPlayerScripts.
-            if (!IsValidSpawn(sender, decalIndex, size)) return;
-            Broadcast(sender, decalIndex, position, rotation, size);
-            SpawnLocal(sender, decalIndex, position, rotation, size);
+            // The sender's client id is mapped to its player slot, the index into allPlayerScripts.
+            if (StartOfRound.Instance == null || !StartOfRound.Instance.ClientPlayerList.TryGetValue(sender, out int playerSlot)) return;
+            ulong playerClientId = (ulong)playerSlot;
+            if (!IsValidSpawn(playerClientId, decalIndex, size)) return;
+            Broadcast(playerClientId, decalIndex, position, rotation, size);
+            SpawnLocal(playerClientId, decalIndex, position, rotation, size);
         }
 
         private static void OnSpawn(ulong sender, FastBufferReader reader) {

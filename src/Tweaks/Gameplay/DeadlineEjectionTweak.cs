@@ -63,13 +63,14 @@ internal static class DeadlineEjectionTweak
     {
         StartOfRound startOfRound = StartOfRound.Instance;
         TimeOfDay timeOfDay = TimeOfDay.Instance;
-        bool wouldEject = startOfRound != null && !startOfRound.isChallengeFile && timeOfDay != null && timeOfDay.profitQuota > timeOfDay.quotaFulfilled;
+        bool wouldEject = startOfRound != null && !startOfRound.isChallengeFile && timeOfDay != null && timeOfDay.profitQuota > timeOfDay.quotaFulfilled
+                          && timeOfDay.daysUntilDeadline == 0;
         if (!wouldEject)
             return true;
 
         bool storedLootPresent = (Keys.HasShipInventory && ShipInventoryDeadlineEjectionCompat.StoredScrapPresent) ||
                                   startOfRound.GetValueOfAllScrap(collectItemsInShip: true, onlyProfit: false) > 0;
-        if (storedLootPresent)
+        if (storedLootPresent || (Keys.HasExtendDeadline && ExtendDeadlineEjectionCompat.CanPurchaseAnotherDay()))
             return true;
 
         __result = false;

@@ -27,13 +27,15 @@ internal static class JesterTallerDamageCollider
     [HarmonyPostfix]
     private static void UpdatePostfix(JesterAI __instance)
     {
-        Vector3 center = Collider.center;
-        Vector3 size = Collider.size;
+        // Each Jester resizes its own collider; the static one is only the latest Jester's.
+        BoxCollider collider = __instance.GetComponentInChildren<EnemyAICollisionDetect>(inactive: true).GetComponent<BoxCollider>();
+        Vector3 center = collider.center;
+        Vector3 size = collider.size;
         // While mainCollider is a trigger, the fixed taller center and size apply; otherwise the
         // saved values return.
         center.y = __instance.mainCollider.isTrigger ? 3.052277f : OriginalCenterY;
         size.y = __instance.mainCollider.isTrigger ? 5.95f : OriginalSizeY;
-        Collider.center = center;
-        Collider.size = size;
+        collider.center = center;
+        collider.size = size;
     }
 }

@@ -50,6 +50,8 @@ namespace NicheTweaks.Tweaks.Gameplay {
                 }
                 rearrangeIndexStart = j;
             }
+            // The grab fills the current slot, so it moves to the freed lowest slot.
+            __instance.currentItemSlot = lowestFreeSlot;
         }
     }
 }

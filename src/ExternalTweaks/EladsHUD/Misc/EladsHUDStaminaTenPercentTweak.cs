@@ -18,6 +18,9 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.Misc
         private static FieldInfo staminaTextField;
         private static FieldInfo staminaBarField;
         private static FieldInfo staminaBarChangeFGField;
+        [HarmonyLib.HarmonyPrepare]
+        private static bool Prepare() => updateFromPlayerMethod != null;
+
         [HarmonyLib.HarmonyTargetMethod]
         private static MethodBase TargetMethod() => updateFromPlayerMethod;
         
