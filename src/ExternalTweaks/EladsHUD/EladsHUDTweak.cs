@@ -19,23 +19,23 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD
         {
             if (Keys.HasOxygen && ConfigManager.EladsHUDHidePercentDividers.Value)
             {
-                GameObject oxygenDivider = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/OxygenMeter/StaminaDivider");
+                GameObject oxygenDivider = GameObject.Find(EladsHUDHelper.OxygenDivider);
                 if (oxygenDivider != null) oxygenDivider.SetActive(false);
                 // The "(Clone)" divider is the copy that EladsHUDOxygenReorderTweak makes. It is
                 // hidden only if it already exists when this runs.
-                GameObject copyDivider = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/OxygenMeter/StaminaDivider(Clone)");
+                GameObject copyDivider = GameObject.Find(EladsHUDHelper.OxygenDividerClone);
                 if (copyDivider != null) copyDivider.SetActive(false);
             }
 
             if (Keys.HasOxygen && ConfigManager.EladsHUDHideOxygenPercentage.Value)
             {
-                GameObject oxygenInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/OxygenMeter/StaminaInfo");
+                GameObject oxygenInfo = GameObject.Find(EladsHUDHelper.OxygenInfo);
                 if (oxygenInfo != null) oxygenInfo.SetActive(false);
             }
 
             if (ConfigManager.HideEladsHUDWeight.Value)
             {
-                GameObject carryInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/Stamina/CarryInfo");
+                GameObject carryInfo = GameObject.Find(EladsHUDHelper.CarryInfo);
                 if (carryInfo != null) carryInfo.SetActive(false);
             }
 
@@ -44,12 +44,12 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD
                 // Reads CustomHUD.Plugin.detailedStamina by reflection. A missing type, field or
                 // Value property gives null, and StaminaInfo is then left visible. Whenever the
                 // setting can be read, StaminaInfo is hidden.
-                Type pluginType = AccessTools.TypeByName("CustomHUD.Plugin, EladsHUD");
+                Type pluginType = AccessTools.TypeByName(EladsHUDHelper.CustomHUDPlugin);
                 object detailedStaminaConfig = pluginType == null ? null : AccessTools.Field(pluginType, "detailedStamina")?.GetValue(null);
                 object detailedStaminaValue = detailedStaminaConfig == null ? null : AccessTools.Property(detailedStaminaConfig.GetType(), "Value")?.GetValue(detailedStaminaConfig);
                 if (detailedStaminaValue != null)
                 {
-                    GameObject staminaInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/Stamina/StaminaInfo");
+                    GameObject staminaInfo = GameObject.Find(EladsHUDHelper.StaminaInfo);
                     if (staminaInfo != null) staminaInfo.SetActive(false);
                 }
 

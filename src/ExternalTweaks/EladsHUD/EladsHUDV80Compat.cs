@@ -12,7 +12,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD
     /// </summary>
     internal static class EladsHUDV80Compat
     {
-        private static readonly Type CustomHUDMonoType = AccessTools.TypeByName("CustomHUD_Mono");
+        private static readonly Type CustomHUDMonoType = AccessTools.TypeByName(EladsHUDHelper.CustomHUDMonoUnqualified);
         private static readonly FieldInfo CustomHUDMonoInstanceField = CustomHUDMonoType == null ? null : AccessTools.Field(CustomHUDMonoType, "instance");
         private static RectTransform UtilitySlot;
         private static Transform VisibleParent;

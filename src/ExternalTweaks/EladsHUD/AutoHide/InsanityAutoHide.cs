@@ -16,7 +16,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
 
         private void Start()
         {
-            GameObject playerInfo = GameObject.Find("PlayerInfo(Clone)");
+            GameObject playerInfo = GameObject.Find(EladsHUDHelper.PlayerInfoName);
             if (playerInfo == null) return;
 
             Transform insanityMeter = playerInfo.transform.Find("InsanityMeter");

@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
 
         private void Start()
         {
-            GameObject playerInfo = GameObject.Find("PlayerInfo(Clone)");
+            GameObject playerInfo = GameObject.Find(EladsHUDHelper.PlayerInfoName);
             if (playerInfo == null) return;
 
             Transform meter = playerInfo.transform.Find("OxygenMeter");

@@ -20,7 +20,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
 
         private void Start()
         {
-            GameObject playerInfo = GameObject.Find("PlayerInfo(Clone)");
+            GameObject playerInfo = GameObject.Find(EladsHUDHelper.PlayerInfoName);
             if (playerInfo == null) return;
 
             Transform stamina = playerInfo.transform.Find("Stamina");

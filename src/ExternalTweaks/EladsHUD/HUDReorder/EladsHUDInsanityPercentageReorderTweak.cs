@@ -19,7 +19,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         [HarmonyLib.HarmonyPrepare]
         private static bool Prepare()
         {
-            Type compatType = AccessTools.TypeByName("LC_InsanityDisplay.Plugin.ModCompatibility.EladsHUDCompatibility, InsanityDisplay");
+            Type compatType = AccessTools.TypeByName(EladsHUDHelper.InsanityEladsCompatibility);
             targetMethod = compatType == null ? null : AccessTools.Method(compatType, "UpdatePercentageText");
             // Only the method is required for patching. A missing property makes Postfix return
             // early.

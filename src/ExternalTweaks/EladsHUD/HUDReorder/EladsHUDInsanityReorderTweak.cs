@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         [HarmonyLib.HarmonyPrepare]
         private static bool Prepare()
         {
-            targetMethod = EladsHUDHelper.FindMethod("LC_InsanityDisplay.Plugin.ModCompatibility.EladsHUDCompatibility, InsanityDisplay", "Start");
+            targetMethod = EladsHUDHelper.FindMethod(EladsHUDHelper.InsanityEladsCompatibility, "Start");
             return targetMethod != null;
         }
 
@@ -30,7 +30,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         {
             // localPosition is relative to InsanityMeter and is set after the label has been
             // created.
-            GameObject insanityInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/InsanityMeter/InsanityInfo");
+            GameObject insanityInfo = GameObject.Find(EladsHUDHelper.InsanityInfo);
             if (insanityInfo != null)
                 insanityInfo.transform.localPosition = new Vector3(-234.9753f, -23.3653f, 0f);
         }

@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         [HarmonyLib.HarmonyPrepare]
         private static bool Prepare()
         {
-            targetMethod = EladsHUDHelper.FindMethod("Oxygen.General.OxygenInit, Oxygen", "Init_EladsHUD");
+            targetMethod = EladsHUDHelper.FindMethod(EladsHUDHelper.OxygenInit, "Init_EladsHUD");
             return targetMethod != null;
         }
 
@@ -28,7 +28,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         [HarmonyLib.HarmonyPostfix]
         private static void Postfix()
         {
-            GameObject playerInfo = GameObject.Find("PlayerInfo(Clone)");
+            GameObject playerInfo = GameObject.Find(EladsHUDHelper.PlayerInfoName);
             if (playerInfo == null) return;
 
             Transform oxygenMeter = playerInfo.transform.Find("OxygenMeter");
@@ -43,7 +43,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
             copyDivider.transform.localPosition = new Vector3(82.1844f, -6.4f, 2.8f);
 
             // This StaminaInfo is the oxygen label under OxygenMeter, not the stamina one.
-            GameObject staminaInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/OxygenMeter/StaminaInfo");
+            GameObject staminaInfo = GameObject.Find(EladsHUDHelper.OxygenInfo);
             if (staminaInfo != null)
                 staminaInfo.transform.localPosition = new Vector3(86.4336f, -7.2726f, 2.7698f);
         }

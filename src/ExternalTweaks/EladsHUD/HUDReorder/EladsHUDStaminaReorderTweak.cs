@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         [HarmonyLib.HarmonyPrepare]
         private static bool Prepare()
         {
-            targetMethod = EladsHUDHelper.FindMethod("CustomHUD_Mono, EladsHUD", "Start");
+            targetMethod = EladsHUDHelper.FindMethod(EladsHUDHelper.CustomHUDMono, "Start");
             return targetMethod != null;
         }
 
@@ -30,7 +30,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.HUDReorder
         {
             // localPosition is relative to the Stamina parent and is set after EladsHUD has built
             // the label.
-            GameObject staminaInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/Stamina/StaminaInfo");
+            GameObject staminaInfo = GameObject.Find(EladsHUDHelper.StaminaInfo);
             if (staminaInfo != null)
                 staminaInfo.transform.localPosition = new Vector3(44.7863f, -15.4f, 0f);
         }

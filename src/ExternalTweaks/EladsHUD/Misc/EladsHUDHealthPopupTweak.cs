@@ -14,7 +14,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.Misc
     {
         private static FieldInfo lastHealthField;
         private static FieldInfo lastHealthChangeField;
-        private static readonly MethodBase updateFromPlayerMethod = EladsHUDHelper.FindMethod("CustomHUD_Mono, EladsHUD", "UpdateFromPlayer");
+        private static readonly MethodBase updateFromPlayerMethod = EladsHUDHelper.FindMethod(EladsHUDHelper.CustomHUDMono, "UpdateFromPlayer");
 
         [HarmonyLib.HarmonyPrepare]
         private static bool Prepare() => ConfigManager.EladsHUDTriggerHealthShowOnHeal.Value && updateFromPlayerMethod != null;

@@ -9,7 +9,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.Misc
     [HarmonyLib.HarmonyPatch]
     internal static class EladsHUDStaminaTenPercentTweak
     {
-        private static readonly MethodBase updateFromPlayerMethod = EladsHUDHelper.FindMethod("CustomHUD_Mono, EladsHUD", "UpdateFromPlayer");
+        private static readonly MethodBase updateFromPlayerMethod = EladsHUDHelper.FindMethod(EladsHUDHelper.CustomHUDMono, "UpdateFromPlayer");
         /// <summary>
         /// Last displayed bar fill. It is static, so it is shared by all instances and kept across
         /// rounds. It starts full.

@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.Misc
             WaitForSeconds wait = new(0.25f);
             while (true)
             {
-                if (insanityInfo == null) insanityInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/InsanityMeter/InsanityInfo");
+                if (insanityInfo == null) insanityInfo = GameObject.Find(EladsHUDHelper.InsanityInfo);
                 if (insanityInfo != null) insanityInfo.SetActive(false);
                 yield return wait;
             }

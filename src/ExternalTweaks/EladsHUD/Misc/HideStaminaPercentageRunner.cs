@@ -15,7 +15,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.Misc
             WaitForSeconds wait = new(0.25f);
             while (true)
             {
-                if (staminaInfo == null) staminaInfo = GameObject.Find("Systems/UI/Canvas/IngamePlayerHUD/PlayerInfo(Clone)/Stamina/StaminaInfo");
+                if (staminaInfo == null) staminaInfo = GameObject.Find(EladsHUDHelper.StaminaInfo);
                 if (staminaInfo != null) staminaInfo.SetActive(false);
                 yield return wait;
             }
