@@ -221,7 +221,7 @@ internal static class BetterFlashlightHandlingTweak
 
         // Lights the new flashlight only for the owner, and only if it is off, non-laser and has
         // battery.
-        if (__instance.IsOwner & __state && !flashlightItem.isBeingUsed &&
+        if (__instance.IsOwner && __state && !flashlightItem.isBeingUsed &&
             flashlightItem.flashlightTypeID != LaserPointerType && !flashlightItem.insertedBattery.empty)
             flashlightItem.UseItemOnClient(true);
     }

@@ -11,6 +11,8 @@ namespace NicheTweaks.Tweaks.Gameplay {
     /// </summary>
     internal static class RearrangeInventoryOnDropTweak {
 
+        private const int UtilitySlotIndex = 50;
+
         [HarmonyPatch(typeof(PlayerControllerB), nameof(PlayerControllerB.PlaceObjectClientRpc))]
         [HarmonyPatch(typeof(PlayerControllerB), nameof(PlayerControllerB.ThrowObjectClientRpc))]
         [HarmonyPatch(typeof(PlayerControllerB), nameof(PlayerControllerB.DespawnHeldObjectClientRpc))]
@@ -48,7 +50,7 @@ namespace NicheTweaks.Tweaks.Gameplay {
                 if (__instance.IsOwner) HUDManager.Instance.itemSlotIcons[freeSlotIndex].enabled = false;
                 freeSlotIndex++;
             }
-            if (selectedSlot == 50) return;
+            if (selectedSlot == UtilitySlotIndex) return;
             __instance.currentItemSlot = selectedSlot;
             __instance.SwitchToItemSlot(selectedSlot);
         }

@@ -74,7 +74,7 @@ internal static class HeldItemShadowDisableTweak {
     if (player == null || !player.IsOwner) return;
     bool shouldDisable = !TooManyEmotesShadow.LocalPlayerIsEmoting
       && ((Keys.HasLocalFlashlight && LocalFlashlightShadow.IsLocalFlashlightOn())
-      || ((player.currentlyHeldObjectServer as FlashlightItem) is FlashlightItem heldFlashlight && heldFlashlight != null && heldFlashlight.isBeingUsed)
+      || (player.currentlyHeldObjectServer is FlashlightItem heldFlashlight && heldFlashlight != null && heldFlashlight.isBeingUsed)
       || (player.helmetLight != null && player.helmetLight.enabled));
     if (shouldDisable) {
       // Returning here keeps the first recorded modes. Recording again would capture Off and make
