@@ -193,11 +193,11 @@ internal static class BetterFlashlightHandlingTweak
         // Length is ItemOnlySlot.
         for (int i = 0; i <= __instance.ItemSlots.Length; i++)
         {
-            GrabbableObject grabbableObject2 = i == __instance.ItemSlots.Length
+            GrabbableObject slotItem = i == __instance.ItemSlots.Length
                 ? __instance.ItemOnlySlot
                 : __instance.ItemSlots[i];
 
-            if (grabbableObject2 is FlashlightItem flashlight &&
+            if (slotItem is FlashlightItem flashlight &&
                 flashlight != targetFlash &&
                 flashlight.isBeingUsed &&
                 flashlight.usingPlayerHelmetLight &&

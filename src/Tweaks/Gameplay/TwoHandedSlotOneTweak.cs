@@ -37,14 +37,14 @@ namespace NicheTweaks.Tweaks.Gameplay {
             for (int j = emptySlot - 1; j >= lowestFreeSlot; j--) {
                 if (Keys.HasReservedItemSlotCore && ExternalTweaks.ReservedItemSlotCore.ReservedItemSlotCoreCompat.IsReservedSlot(__instance, j)) continue;
                 // Every non-reserved slot from lowestFreeSlot up to emptySlot is occupied, because
-                // the search stopped at the first empty one, so grabbableObject2 is never null
+                // the search stopped at the first empty one, so shiftedItem is never null
                 // here.
-                GrabbableObject grabbableObject2 = __instance.ItemSlots[j];
-                __instance.ItemSlots[rearrangeIndexStart] = grabbableObject2;
+                GrabbableObject shiftedItem = __instance.ItemSlots[j];
+                __instance.ItemSlots[rearrangeIndexStart] = shiftedItem;
                 __instance.ItemSlots[j] = null;
                 if (__instance.currentItemSlot == j) __instance.currentItemSlot = rearrangeIndexStart;
                 if (__instance.IsOwner) {
-                    HUDManager.Instance.itemSlotIcons[rearrangeIndexStart].sprite = grabbableObject2.itemProperties.itemIcon;
+                    HUDManager.Instance.itemSlotIcons[rearrangeIndexStart].sprite = shiftedItem.itemProperties.itemIcon;
                     HUDManager.Instance.itemSlotIcons[rearrangeIndexStart].enabled = true;
                     HUDManager.Instance.itemSlotIcons[j].enabled = false;
                 }

@@ -43,8 +43,8 @@ namespace NicheTweaks.Tweaks.HUD
 
             // With a name, the name is red, the colon #7069ff and the body yellow. Without one,
             // the whole text is #7069ff.
-            string item = !string.IsNullOrEmpty(nameOfUserWhoTyped) ? "<color=#FF0000>" + nameOfUserWhoTyped + "</color><color=#7069ff>: </color><color=#FFFF00>" + text + "</color>" : "<color=#7069ff>" + text + "</color>";
-            __instance.ChatMessageHistory.Add(item);
+            string formattedMessage = !string.IsNullOrEmpty(nameOfUserWhoTyped) ? "<color=#FF0000>" + nameOfUserWhoTyped + "</color><color=#7069ff>: </color><color=#FFFF00>" + text + "</color>" : "<color=#7069ff>" + text + "</color>";
+            __instance.ChatMessageHistory.Add(formattedMessage);
             __instance.chatText.text = "";
             // The chat text is rebuilt from history every time, and each entry is prefixed with a
             // newline.

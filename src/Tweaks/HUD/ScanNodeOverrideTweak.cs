@@ -24,7 +24,7 @@ internal static class ScanNodeOverrideTweak
             return;
         // FindObjectsOfTypeAll also returns inactive objects and loaded assets, not only active
         // scene objects.
-        var activeObjects = Resources.FindObjectsOfTypeAll<GameObject>();
+        var allObjects = Resources.FindObjectsOfTypeAll<GameObject>();
         var itemAssets = Resources.FindObjectsOfTypeAll<Item>();
         foreach (var entry in overrides)
         {
@@ -32,12 +32,12 @@ internal static class ScanNodeOverrideTweak
             var nodeType = entry.Value;
             // The name must match exactly. Every object with that name is changed, including
             // duplicates.
-            for (var i = 0; i < activeObjects.Length; i++)
+            for (var i = 0; i < allObjects.Length; i++)
             {
-                var activeObject = activeObjects[i];
-                if (activeObject.name != target)
+                var foundObject = allObjects[i];
+                if (foundObject.name != target)
                     continue;
-                var nodes = activeObject.GetComponentsInChildren<ScanNodeProperties>(true);
+                var nodes = foundObject.GetComponentsInChildren<ScanNodeProperties>(true);
                 if (nodes.Length == 0)
                     continue;
                 for (var j = 0; j < nodes.Length; j++)

@@ -24,8 +24,8 @@ internal class SavePlayerVolume : MonoBehaviour {
     internal static void RefreshFromShipPhase() {
         if (Instance == null) return;
 
-        StartOfRound instance = StartOfRound.Instance;
-        bool shouldBeActive = instance != null && instance.inShipPhase;
+        StartOfRound startOfRound = StartOfRound.Instance;
+        bool shouldBeActive = startOfRound != null && startOfRound.inShipPhase;
         if (Instance.gameObject.activeSelf != shouldBeActive) Instance.gameObject.SetActive(shouldBeActive);
     }
     internal static void SaveFileSetup() {
@@ -136,8 +136,8 @@ internal class SavePlayerVolume : MonoBehaviour {
             // already chosen this session is not overwritten.
             if (!playerListSlot.isConnected || playerListSlot.volumeSlider == null || playerListSlot.volumeSlider.value != 0f) continue;
 
-            string steamKey = FindPlayerKey(playerListSlot);
-            if (steamKey is null || !savedVolumes.TryGetValue(steamKey, out float savedVolume)) continue;
+            string playerKey = FindPlayerKey(playerListSlot);
+            if (playerKey is null || !savedVolumes.TryGetValue(playerKey, out float savedVolume)) continue;
 
             playerListSlot.volumeSlider.value = savedVolume;
         }
@@ -163,16 +163,15 @@ internal class SavePlayerVolume : MonoBehaviour {
             // player is kept.
             if (volume == 0f) continue;
 
-            string steamKey = FindPlayerKey(playerListSlot);
-            if (steamKey is null) continue;
-            savedVolumes[steamKey] = volume;
+            string playerKey = FindPlayerKey(playerListSlot);
+            if (playerKey is null) continue;
+            savedVolumes[playerKey] = volume;
         }
 
         // When the meter is disabled or missing, this is null and the global line is dropped from
         // the file.
-        float? previousGlobalVolume = ConfigManager.EnableGlobalVolumeMeter.Value && GlobalVoiceVolumeOverlay.GlobalSlider != null
+        savedGlobalVolume = ConfigManager.EnableGlobalVolumeMeter.Value && GlobalVoiceVolumeOverlay.GlobalSlider != null
             ? GlobalVoiceVolumeOverlay.GlobalSlider.value : null;
-        savedGlobalVolume = previousGlobalVolume;
 
         List<string> lines = new(savedVolumes.Count + (savedGlobalVolume.HasValue ? 1 : 0));
         if (savedGlobalVolume.HasValue) lines.Add($"{GlobalVolumeKey}{splitSymbol}{savedGlobalVolume.Value.ToString(CultureInfo.InvariantCulture)}");
@@ -226,9 +225,9 @@ internal static class PlayerVolumeSavingTweak {
     private static void RoundManagerStartPostfix() {
         // Created once and kept across scene loads.
         if (SavePlayerVolume.Instance == null) {
-            GameObject teleporterScriptHolder = new("LordaVex.NicheTweaks.SavePlayerVolume");
-            UnityEngine.Object.DontDestroyOnLoad(teleporterScriptHolder);
-            SavePlayerVolume.Instance = teleporterScriptHolder.AddComponent<SavePlayerVolume>();
+            GameObject volumeSaverHolder = new("LordaVex.NicheTweaks.SavePlayerVolume");
+            UnityEngine.Object.DontDestroyOnLoad(volumeSaverHolder);
+            SavePlayerVolume.Instance = volumeSaverHolder.AddComponent<SavePlayerVolume>();
         }
 
         SavePlayerVolume.RefreshFromShipPhase();

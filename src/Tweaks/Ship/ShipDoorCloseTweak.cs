@@ -22,18 +22,18 @@ namespace NicheTweaks.Tweaks.Ship
         {
             // Registered at round start so this client can receive Apply before anyone pulls the
             // lever.
-            Wired();
+            RegisterHandlers();
         }
 
         [HarmonyPatch(typeof(StartMatchLever), nameof(StartMatchLever.StartGame))]
         [HarmonyPostfix]
         static void StartMatchLeverStartGamePostfix()
         {
-            Wired();
+            RegisterHandlers();
             SendRequest();
         }
 
-        private static void Wired()
+        private static void RegisterHandlers()
         {
             NetworkManager manager = NetworkManager.Singleton;
             CustomMessagingManager messaging = manager.CustomMessagingManager;

@@ -42,7 +42,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
             lastText = currentText;
 
             float deltaTime = Time.deltaTime;
-            float emptyValue = ConfigManager.EladsHUDAutoHideInsanityDelay.Value;
+            float hideDelay = ConfigManager.EladsHUDAutoHideInsanityDelay.Value;
 
             if (changed)
             {
@@ -52,7 +52,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
             }
 
             hideDelayTimer += deltaTime;
-            if (hideDelayTimer < emptyValue)
+            if (hideDelayTimer < hideDelay)
             {
                 cachedGroup.alpha = 1f;
                 return;

@@ -36,7 +36,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
             if (cachedGroup == null || cachedText == null) return;
 
             float deltaTime = Time.deltaTime;
-            float emptyValue = ConfigManager.EladsHUDAutoHideOxygenDelay.Value;
+            float hideDelay = ConfigManager.EladsHUDAutoHideOxygenDelay.Value;
             string text = cachedText.text;
             // The number is the text before the first '<', for example "87<size=75%>…" gives "87".
             // A leading '<' makes the whole string the candidate.
@@ -55,7 +55,7 @@ namespace NicheTweaks.ExternalTweaks.EladsHUD.AutoHide
             if (isAboveThreshold)
             {
                 hideDelayTimer += deltaTime;
-                if (hideDelayTimer >= emptyValue)
+                if (hideDelayTimer >= hideDelay)
                 {
                     cachedGroup.alpha = Mathf.MoveTowards(cachedGroup.alpha, 0f, deltaTime * 3f);
                     return;
